@@ -132,7 +132,17 @@ public class GameSceneController : MonoBehaviour
         // pickups reach y 1.0.
         m_BossMouth.transform.localScale = new Vector3(1, .05f, 0);
 
+        m_Player01Score = 0;
+        m_Player01ScoreText.text = m_Player01Score.ToString();
+        m_Player02Score = 0;
+        m_Player02ScoreText.text = m_Player02Score.ToString();
+        m_Plato01Index = 0;
+        m_Plato02Index = 0;
+        m_Plato01Img.sprite = m_Plato01[0];
+        m_Plato02Img.sprite = m_Plato02[0];
+
         LoadReceipt();
+        ClearEnemies();
         RespawnEnemies();
     }
 
@@ -196,6 +206,9 @@ public class GameSceneController : MonoBehaviour
         m_Player02ScoreText.text = m_Player02Score.ToString();
         m_Plato01Index = 0;
         m_Plato02Index = 0;
+        m_Plato01Img.sprite = m_Plato01[0];
+        m_Plato02Img.sprite = m_Plato02[0];
+        LoadReceipt();
     }
 
     public void ClearEnemies()

@@ -56,6 +56,15 @@ public class JobTests
         {
             Assert.Equal(m_Game.m_EnemiesSpawnPosition[i].position, m_Game.m_EnemiesReference.GetChild(i).position);
         }
+
+        // Started again from the menu, the round starts over.
+        Run("pick 0 0", "pick 1 3", "step 1", "spawn", "menu", "start");
+        Assert.Equal(6, m_Game.m_EnemiesReference.childCount);
+        Assert.Equal("0 0", m_Game.m_Player01ScoreText.text + " " + m_Game.m_Player02ScoreText.text);
+        Assert.Equal(0, m_Game.m_Player01Score + m_Game.m_Player02Score);
+        Assert.Same(m_Game.m_Plato02[0], m_Game.m_Plato02Img.sprite);
+        Run("step 1");
+        Assert.Same(m_Game.m_Plato02[1], m_Game.m_Plato02Img.sprite);
     }
 
     [Fact]
@@ -180,6 +189,9 @@ public class JobTests
         Assert.Equal(new Vector3(1, .05f, 0), m_Game.m_BossMouth.transform.localScale);
         Assert.Equal("0", m_Game.m_Player01ScoreText.text);
         Assert.Equal("0", m_Game.m_Player02ScoreText.text);
+        Assert.Equal(m_Game.m_Data.listIngredient[3].count.ToString(), m_Game.m_Player02Ingredient01CountText.text);
+        Assert.Equal(m_Game.m_Data.listIngredient[0].count, m_Game.m_Player01Ingredient01Count);
+        Assert.Same(m_Game.m_Plato01[0], m_Game.m_Plato01Img.sprite);
         Run("step 0");
         Assert.Same(m_Game.m_Plato01[1], m_Game.m_Plato01Img.sprite);
     }
