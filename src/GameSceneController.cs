@@ -391,12 +391,12 @@ public class GameSceneController : MonoBehaviour
     }
 
     /// <summary>
-    /// type 0 is player one's star, and any other value shows player two's. Each star stays visible
-    /// for one second.
+    /// playerIndex 0 is player one's star, and any other value shows player two's. Each star stays
+    /// visible for one second.
     /// </summary>
-    public void ActiveStar(int type)
+    public void ActiveStar(int playerIndex)
     {
-        if(type == 0)
+        if(playerIndex == 0)
         {
             StartCoroutine(ActiveStar01());
         }
@@ -431,12 +431,13 @@ public class GameSceneController : MonoBehaviour
     }
 
     /// <summary>
-    /// type 0 advances plate one and other values advance plate two. The index keeps growing past
-    /// the list, but the sprite changes only while the index is in range, so the last sprite stays.
+    /// plateIndex 0 advances plate one and other values advance plate two. The index keeps growing
+    /// past the list, but the sprite changes only while the index is in range, so the last sprite
+    /// stays.
     /// </summary>
-    public void NextStep(int type)
+    public void NextStep(int plateIndex)
     {
-        if(type == 0)
+        if(plateIndex == 0)
         {
             m_Plato01Index++;
             if (m_Plato01Index < m_Plato01.Count)
