@@ -1,5 +1,5 @@
-// One test a job of the game, through the start's scene and commands, then the rules and branches
-// that the jobs rest on. The scripts share static state, so nothing runs in parallel.
+// One test for each thing the game does, through the start's scene and commands, then the rules and
+// branches that those rest on. The scripts share static state, so nothing runs in parallel.
 using System;
 using System.IO;
 using System.Linq;
@@ -9,13 +9,13 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
     private readonly StringWriter m_Output = new StringWriter();
     private readonly Escena m_Escena;
     private readonly GameSceneController m_Game;
 
-    public JobTests()
+    public GameTests()
     {
         EngineLoop.Clear();
         GameSceneController.m_Instance = null;
